@@ -69,9 +69,8 @@ namespace MinoVan
             // "#ff0000".
             param = "#" + param;
             Color color = Color.white;
-            // On a failed parse the out value is overwritten by TryParseHtmlString, so the white
-            // initialiser is not what comes back.
-            ColorUtility.TryParseHtmlString(param, out color);
+            if (!ColorUtility.TryParseHtmlString(param, out color))
+                color = Color.white;
             return color;
         }
 
