@@ -28,7 +28,7 @@ public class PF_Record : MonoBehaviour
                 tex1 = new Texture2D(blockSize,blockSize,TextureFormat.ARGB32,false);
                 for (int i = 0; i < blockSize ; i++){
                     for (int j = 0; j < blockSize ; j++){
-                        tex0.SetPixel(i,j,new Color(0f/255f,0f/255f,0f/255f,1f));
+                        tex0.SetPixel(i,j,Color.black);
                         tex1.SetPixel(i,j,new Color(0.13f,0.13f,0.13f,1f));
                     }
                 }

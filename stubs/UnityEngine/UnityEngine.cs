@@ -54,6 +54,7 @@ namespace UnityEngine
     public record struct Color(float r, float g, float b, float a)
     {
         public static Color white => new Color(1, 1, 1, 1);
+        public static Color black => new Color(0, 0, 0, 1);
     }
 
     public record struct Rect(float x, float y, float width, float height);
