@@ -25,10 +25,8 @@ namespace MinoVan
             {
                 return;
             }
-            bool isRecord = false;
-            bool isReplay = false;
-            isReplay = Settings.ReadQueryParam("isReplay") == "true";
-            isRecord = Settings.ReadQueryParam("isRecord") == "true";
+            bool isReplay = Settings.ReadQueryParam("isReplay") == "true";
+            bool isRecord = Settings.ReadQueryParam("isRecord") == "true";
             // Overrides the query value, so recording is always on and the early return below
             // never happens.
             isRecord = true;
